@@ -192,7 +192,7 @@ namespace PuzzleBlockEnrage
             {
                 // BackToFront sorting uses layer depth: background at 1 lies behind the UI at 0.5,
                 // and text, preview and fields at 0 sit in front, regardless of call order.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None); //inizio disegno batch (per disegnarci come quelle specificate)
+                spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend); //inizio disegno batch (per disegnarci come quelle specificate)
 
                 //stampo rullo di immagini per il cambio di visualizazzione del campo e dello sfondo
                 if (Game1.gameState == Game1.GameState.NormalGame)

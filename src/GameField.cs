@@ -1288,8 +1288,8 @@ namespace PuzzleBlockEnrage
             //STATISTICS RELATED METHODS-----------------------------
             private void statisticsHandler(GameTime gameTime)
             {
-                // Real time is used, not game time.
-                Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedRealTime.TotalHours;
+                // Adds the elapsed game time of this frame.
+                Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedGameTime.TotalHours;
                 // The line count goes back to 0 at a new game while oldLinesDeleted is also reset.
                 // Even so, this test keeps a drop in the count from subtracting lines.
                 if (linesDeleted > oldLinesDeleted)

@@ -1140,8 +1140,8 @@ namespace PuzzleBlockEnrage
 
         void statisticsHandler(GameTime gameTime)
         {
-            // Uses real elapsed time, not game time, so a slow frame still counts its full length.
-            Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedRealTime.TotalHours;
+            // Adds the elapsed game time of this frame.
+            Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedGameTime.TotalHours;
 
             // Only the increase since the last frame is added, so lines are never counted twice.
             if (linesDeleted > oldLinesDeleted)

@@ -1608,7 +1608,7 @@ namespace PuzzleBlockEnrage
         {
             // Only the change in linesDeleted since the last call is added, so lines are never
             // counted twice. A reset to 0 adds nothing.
-            Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedRealTime.TotalHours;
+            Statistics.totalTimePlayedHoursInGame += gameTime.ElapsedGameTime.TotalHours;
             if (linesDeleted > oldLinesDeleted)
             {
                 Statistics.totalLinesDeleted += (linesDeleted - oldLinesDeleted);
