@@ -48,17 +48,20 @@ namespace PuzzleBlockEnrage
                 playImmediately(requestedSong);
                 requestedSong = -1;
             }
+            // MonoGame's own repeat (MediaPlayer.IsRepeating) stops for good after a few rounds on
+            // OpenAL, so a song that has ended is started again here.
+            else if (currentSong != -1 && MediaPlayer.State == MediaState.Stopped)
+                MediaPlayer.Play(songs[currentSong]);
             base.Update(gameTime);
         }
 
         /// <summary>
-        /// Plays the song at once and repeats it, unless it is already playing.
+        /// Plays the song at once, unless it is already playing; Update repeats it.
         /// </summary>
         public static void playImmediately(int song)
         {
             if (!Statistics.isMusicOn || (currentSong == song && MediaPlayer.State == MediaState.Playing))
                 return;
-            MediaPlayer.IsRepeating = true;
             MediaPlayer.Play(songs[song]);
             currentSong = song;
         }
