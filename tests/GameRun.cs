@@ -96,6 +96,40 @@ namespace PuzzleBlockEnrage.Tests
             yield return 2;
         }
 
+        public static IEnumerable<object> Presses(Pad button, int count)
+        {
+            for (int i = 0; i < count; i++)
+                yield return Press(button);
+        }
+
+        public static IEnumerable<object> ToMainMenu()
+        {
+            Game1.firstPlay = false;
+            yield return Seconds(0.2);
+            yield return Press(Pad.Start);
+            Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);
+        }
+
+        /// <summary>
+        /// From the start to Options, then A on the entry (0 How to Play ... 5 Screen size).
+        /// </summary>
+        public static IEnumerable<object> ToOptions(int entry)
+        {
+            yield return ToMainMenu();
+            yield return Presses(Pad.Down, 3);
+            yield return Press(Pad.A);
+            Assert.Equal(Game1.GameState.Options, Game1.gameState);
+            yield return Presses(Pad.Down, entry);
+            yield return Press(Pad.A);
+        }
+
+        public static IEnumerable<object> HardDropUntil(Game1.GameState state, int pad = 0)
+        {
+            for (int i = 0; i < 200 && Game1.gameState != state; i++)
+                yield return Press(Pad.Y, pad);
+            yield return Until(() => Game1.gameState == state, 8, state.ToString());
+        }
+
         public static IEnumerable<object> Hold(Pad button, bool down)
         {
             SDL_JoystickSetVirtualButton(pads[0], (int)button, (byte)(down ? 1 : 0));
@@ -126,6 +160,30 @@ namespace PuzzleBlockEnrage.Tests
         public static IEnumerable<object> Seconds(double seconds)
         {
             yield return (int)(seconds * 60);
+        }
+
+        public static Square[,] SharedGrid(Game1 game)
+        {
+            return Field<Square[,]>(Field<FieldHandlerComponent>(game, "fieldHandlerComponent"), "gameField");
+        }
+
+        public static Square[,] ClassicGrid(Game1 game)
+        {
+            object classic = Field<SinglePlayerGameField>(Field<FieldHandlerComponent>(game, "fieldHandlerComponent"), "singlePlayerGameField");
+            return Field<Square[,]>(classic, "gameField");
+        }
+
+        /// <summary>
+        /// The squares of the falling piece (controlled) or the filled ones, column by column.
+        /// </summary>
+        public static List<Point> Cells(Square[,] grid, bool controlled)
+        {
+            List<Point> cells = new List<Point>();
+            for (int x = 0; x < grid.GetLength(0); x++)
+                for (int y = 0; y < grid.GetLength(1); y++)
+                    if (controlled ? grid[x, y].ControlCheck == Square.CONTROLLED : grid[x, y].FillCheck == Square.FILLED)
+                        cells.Add(new Point(x, y));
+            return cells;
         }
 
         public static T Field<T>(object owner, string name)

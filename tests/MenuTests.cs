@@ -7,14 +7,6 @@ namespace PuzzleBlockEnrage.Tests
 {
     public class MenuTests
     {
-        static IEnumerable<object> ToMainMenu()
-        {
-            Game1.firstPlay = false;
-            yield return Seconds(0.2);
-            yield return Press(Pad.Start);
-            Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);
-        }
-
         [Fact]
         public void FirstPlayInTrialGoesThroughHowToPlayAndTheBuyScreen()
         {
@@ -42,13 +34,11 @@ namespace PuzzleBlockEnrage.Tests
         static IEnumerable<object> MainMenu(Game1 game)
         {
             yield return ToMainMenu();
-            for (int i = 0; i < 5; i++)
-                yield return Press(Pad.Down);
+            yield return Presses(Pad.Down, 5);
             Assert.Equal(3, Field<int>(game, "menuOptionSelect"));
             yield return Stick(-1);
             Assert.Equal(2, Field<int>(game, "menuOptionSelect"));
-            for (int i = 0; i < 3; i++)
-                yield return Press(Pad.Up);
+            yield return Presses(Pad.Up, 3);
             Assert.Equal(0, Field<int>(game, "menuOptionSelect"));
             yield return Press(Pad.B);
             Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);

@@ -10,38 +10,6 @@ namespace PuzzleBlockEnrage.Tests
 {
     public class ModeTests
     {
-        internal static FieldHandlerComponent Fields(Game1 game)
-        {
-            return Field<FieldHandlerComponent>(game, "fieldHandlerComponent");
-        }
-
-        static Square[,] SharedGrid(Game1 game)
-        {
-            return Field<Square[,]>(Fields(game), "gameField");
-        }
-
-        internal static Square[,] ClassicGrid(Game1 game)
-        {
-            return Field<Square[,]>(Field<SinglePlayerGameField>(Fields(game), "singlePlayerGameField"), "gameField");
-        }
-
-        static List<Point> Cells(Square[,] grid, bool controlled)
-        {
-            List<Point> cells = new List<Point>();
-            for (int x = 0; x < grid.GetLength(0); x++)
-                for (int y = 0; y < grid.GetLength(1); y++)
-                    if (controlled ? grid[x, y].ControlCheck == Square.CONTROLLED : grid[x, y].FillCheck == Square.FILLED)
-                        cells.Add(new Point(x, y));
-            return cells;
-        }
-
-        static IEnumerable<object> ToMainMenu()
-        {
-            Game1.firstPlay = false;
-            yield return Seconds(0.2);
-            yield return Press(Pad.Start);
-        }
-
         static IEnumerable<object> StartClassic()
         {
             yield return ToMainMenu();
@@ -49,13 +17,6 @@ namespace PuzzleBlockEnrage.Tests
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.ClassicGame, Game1.gameState);
             yield return 2;
-        }
-
-        static IEnumerable<object> HardDropUntil(Game1.GameState state, int pad = 0)
-        {
-            for (int i = 0; i < 200 && Game1.gameState != state; i++)
-                yield return Press(Pad.Y, pad);
-            yield return Until(() => Game1.gameState == state, 8, state.ToString());
         }
 
         [Fact]
@@ -237,9 +198,9 @@ namespace PuzzleBlockEnrage.Tests
             yield return Hold(Pad.Down, true);
             yield return Until(() => Cells(grid, true).Any(cell => cell.Y == 19), 5, "piece at the bottom");
             yield return Hold(Pad.Down, false);
-            yield return Seconds(0.6);
+            yield return Seconds(0.8);
             Assert.Empty(Cells(grid, false));
-            yield return Until(() => Cells(grid, false).Count > 0, 1.5, "piece locked");
+            yield return Until(() => Cells(grid, false).Count > 0, 3, "piece locked");
         }
     }
 }

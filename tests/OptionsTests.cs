@@ -10,20 +10,6 @@ namespace PuzzleBlockEnrage.Tests
 {
     public class OptionsTests
     {
-        static IEnumerable<object> ToOptions(int entry)
-        {
-            Game1.firstPlay = false;
-            yield return Seconds(0.2);
-            yield return Press(Pad.Start);
-            for (int i = 0; i < 3; i++)
-                yield return Press(Pad.Down);
-            yield return Press(Pad.A);
-            Assert.Equal(Game1.GameState.Options, Game1.gameState);
-            for (int i = 0; i < entry; i++)
-                yield return Press(Pad.Down);
-            yield return Press(Pad.A);
-        }
-
         [Fact]
         public void StartPausesAndMutesAClassicGameResumeGoesBackToItQuitToTheMainMenu()
         {
@@ -32,39 +18,29 @@ namespace PuzzleBlockEnrage.Tests
 
         static IEnumerable<object> Pause(Game1 game)
         {
-            Game1.firstPlay = false;
-            yield return Seconds(0.2);
-            yield return Press(Pad.Start);
+            yield return ToMainMenu();
             yield return Press(Pad.Down);
             yield return Press(Pad.A);
             yield return 2;
-            Square[,] grid = ModeTests.ClassicGrid(game);
+            Square[,] grid = ClassicGrid(game);
             yield return Press(Pad.Start);
             Assert.Equal(Game1.GameState.PauseMenu, Game1.gameState);
             Assert.True(MediaPlayer.IsMuted);
-            string piece = string.Join(" ", Cells(grid));
+            string piece = string.Join(" ", Cells(grid, true));
             yield return Seconds(1.5);
-            Assert.Equal(piece, string.Join(" ", Cells(grid)));
+            Assert.Equal(piece, string.Join(" ", Cells(grid, true)));
 
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.ClassicGame, Game1.gameState);
             Assert.False(MediaPlayer.IsMuted);
-            Assert.Same(grid, ModeTests.ClassicGrid(game));
-            yield return Until(() => string.Join(" ", Cells(grid)) != piece, 1.5, "piece falls again");
+            Assert.Same(grid, ClassicGrid(game));
+            yield return Until(() => string.Join(" ", Cells(grid, true)) != piece, 1.5, "piece falls again");
 
             yield return Press(Pad.Start);
             yield return Press(Pad.Down);
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);
             Assert.False(MediaPlayer.IsMuted);
-        }
-
-        static IEnumerable<Point> Cells(Square[,] grid)
-        {
-            for (int x = 0; x < 10; x++)
-                for (int y = 0; y < 20; y++)
-                    if (grid[x, y].ControlCheck == Square.CONTROLLED)
-                        yield return new Point(x, y);
         }
 
         [Fact]
@@ -79,8 +55,7 @@ namespace PuzzleBlockEnrage.Tests
             yield return Press(Pad.Start);
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);
-            for (int i = 0; i < 3; i++)
-                yield return Press(Pad.Down);
+            yield return Presses(Pad.Down, 3);
             yield return Press(Pad.A);
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.Options_HowToPlay, Game1.gameState);
@@ -102,8 +77,7 @@ namespace PuzzleBlockEnrage.Tests
             Assert.Equal(Game1.GameState.Options, Game1.gameState);
             Assert.False(Statistics.creditsViewed);
 
-            for (int i = 0; i < 3; i++)
-                yield return Press(Pad.Down);
+            yield return Presses(Pad.Down, 3);
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.Credits, Game1.gameState);
             yield return Seconds(46);
@@ -177,8 +151,7 @@ namespace PuzzleBlockEnrage.Tests
             Assert.Equal(device, Game1.titleSafeRectangle);
             Assert.Equal(device.Width / 1280f, Game1.titleSafeRatio);
 
-            for (int i = 0; i < 5; i++)
-                yield return Press(Pad.Down);
+            yield return Presses(Pad.Down, 5);
             yield return Press(Pad.A);
             yield return Stick(1);
             yield return Press(Pad.Left);

@@ -11,12 +11,6 @@ namespace PuzzleBlockEnrage.Tests
     {
         const string SaveFile = "Block Puzzle's Revenge/BPRSave.XML";
 
-        static IEnumerable<object> Presses(Pad button, int count)
-        {
-            for (int i = 0; i < count; i++)
-                yield return Press(button);
-        }
-
         [Fact]
         public void StatisticsSettingsFirstPlayAndScreenAreaAreSavedAndLoadedAtTheNextStart()
         {
@@ -41,10 +35,8 @@ namespace PuzzleBlockEnrage.Tests
             yield return 2;
             Assert.Equal(Game1.GameState.ClassicGame, Game1.gameState);
             for (int x = 0; x < 10; x++)
-                ModeTests.ClassicGrid(game)[x, 19].FillCheck = Square.FILLED;
-            for (int i = 0; i < 200 && Game1.gameState != Game1.GameState.GameOver; i++)
-                yield return Press(Pad.Y);
-            yield return Until(() => Game1.gameState == Game1.GameState.GameOver, 8, "game over");
+                ClassicGrid(game)[x, 19].FillCheck = Square.FILLED;
+            yield return HardDropUntil(Game1.GameState.GameOver);
             yield return Press(Pad.Down);
             yield return Press(Pad.A);
             Assert.Equal(Game1.GameState.MainMenu, Game1.gameState);
@@ -121,13 +113,7 @@ namespace PuzzleBlockEnrage.Tests
 
         static IEnumerable<object> Awards(Game1 game)
         {
-            Game1.firstPlay = false;
-            yield return Seconds(0.2);
-            yield return Press(Pad.Start);
-            yield return Presses(Pad.Down, 3);
-            yield return Press(Pad.A);
-            yield return Presses(Pad.Down, 2);
-            yield return Press(Pad.A);
+            yield return ToOptions(2);
             Assert.Equal(Game1.GameState.Options_Awards, Game1.gameState);
             AchievementHandler awards = Field<AchievementHandler>(game, "achievementHandler");
             bool[] Flags() => new[] { awards.OneHoursPlayed, awards.FiveHoursPlayed, awards.FiveHundredLines, awards.TwoThousandLines,
