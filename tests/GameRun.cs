@@ -191,11 +191,6 @@ namespace PuzzleBlockEnrage.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        public static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
-        }
-
         class Driver : DrawableGameComponent
         {
             readonly Stack<IEnumerator<object>> scripts = new Stack<IEnumerator<object>>();
