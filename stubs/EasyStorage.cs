@@ -25,9 +25,12 @@ namespace EasyStorage
         private bool promptPending;
 
         public event EventHandler DeviceSelected;
+        // There is no prompt to close or cancel and no device to disconnect here: never raised.
+#pragma warning disable CS0067
         public event EventHandler DeviceReselectPromptClosed;
         public event EventHandler<SaveDeviceEventArgs> DeviceSelectorCanceled;
         public event EventHandler<SaveDeviceEventArgs> DeviceDisconnected;
+#pragma warning restore CS0067
 
         public SharedSaveDevice(string containerName) : base(null)
         {
