@@ -50,8 +50,8 @@ namespace PuzzleBlockEnrage
             }
             // MonoGame's own repeat (MediaPlayer.IsRepeating) stops for good after a few rounds on
             // OpenAL, so a song that has ended is started again here.
-            else if (currentSong != -1 && MediaPlayer.State == MediaState.Stopped)
-                MediaPlayer.Play(songs[currentSong]);
+            else if (currentSong != -1)
+                playImmediately(currentSong);
             base.Update(gameTime);
         }
 
