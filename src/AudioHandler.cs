@@ -11,7 +11,8 @@ namespace PuzzleBlockEnrage
     /// Plays the music (song 0 on the menus, 1 to 10 for the levels) and the sound effects. Music
     /// plays only while Statistics.isMusicOn and effects only while Statistics.isSoundEffectsOn.
     /// The level music asked for with playBG starts at the component's next Update, so it waits
-    /// while the component is disabled (paused).
+    /// while the component is disabled (paused). A stop asked for with stopImmediately is carried
+    /// out there too, unless the song that is playing is asked for again in the meantime.
     /// </summary>
     class AudioHandler : GameComponent
     {
@@ -23,6 +24,7 @@ namespace PuzzleBlockEnrage
         static Song[] songs = new Song[SONG_COUNT];
         static int currentSong = -1;
         static int requestedSong = -1;
+        static bool stopRequested;
 
         public AudioHandler(Game game) : base(game)
         {
@@ -34,14 +36,22 @@ namespace PuzzleBlockEnrage
             for (int i = 0; i < SONG_COUNT; i++)
                 songs[i] = Song.FromUri(i.ToString(), new Uri(Path.Combine(contentFolder, "Music", i + ".ogg"), UriKind.Relative));
             currentSong = requestedSong = -1;
+            stopRequested = false;
         }
 
         public override void Update(GameTime gameTime)
         {
+            if (stopRequested)
+            {
+                MediaPlayer.Stop();
+                currentSong = -1;
+                stopRequested = false;
+            }
+            // Music turned off keeps which song was playing, so turning it on plays that again.
             if (!Statistics.isMusicOn)
             {
-                if (currentSong != -1)
-                    stopImmediately();
+                if (MediaPlayer.State != MediaState.Stopped)
+                    MediaPlayer.Stop();
             }
             else if (requestedSong != -1)
             {
@@ -56,20 +66,26 @@ namespace PuzzleBlockEnrage
         }
 
         /// <summary>
-        /// Plays the song at once, unless it is already playing; Update repeats it.
+        /// Plays the song at once, unless it is already playing; Update repeats it. Either way a
+        /// stop asked for before it is withdrawn.
         /// </summary>
         public static void playImmediately(int song)
         {
-            if (!Statistics.isMusicOn || (currentSong == song && MediaPlayer.State == MediaState.Playing))
+            if (!Statistics.isMusicOn)
+                return;
+            stopRequested = false;
+            if (currentSong == song && MediaPlayer.State == MediaState.Playing)
                 return;
             MediaPlayer.Play(songs[song]);
             currentSong = song;
         }
 
+        /// <summary>
+        /// Asks for the music to stop; Update stops it in the same frame.
+        /// </summary>
         public static void stopImmediately()
         {
-            MediaPlayer.Stop();
-            currentSong = -1;
+            stopRequested = true;
         }
 
         /// <summary>

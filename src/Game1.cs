@@ -654,8 +654,8 @@ namespace PuzzleBlockEnrage
                     }
                     break;
                 case GameState.GameOver:
-                    // Game over stops the game music and restarts menu track 0 every frame this
-                    // screen is shown.
+                    // Game over stops the game music and plays menu track 0 while this screen is
+                    // shown; asking for track 0 again withdraws the stop once it plays.
                     AudioHandler.stopImmediately();
                     AudioHandler.playImmediately(0);
                     input();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -95,6 +96,13 @@ namespace PuzzleBlockEnrage.Tests
             Assert.Equal(1000, SinglePlayerGameField.score);
 
             yield return HardDropUntil(Game1.GameState.GameOver);
+            int musicChanges = 0;
+            EventHandler<EventArgs> countChange = (sender, args) => musicChanges++;
+            MediaPlayer.MediaStateChanged += countChange;
+            yield return Seconds(1);
+            MediaPlayer.MediaStateChanged -= countChange;
+            Assert.InRange(musicChanges, 0, 4);
+            Assert.Equal("0", MediaPlayer.Queue.ActiveSong.Name);
             Assert.Equal(new[] { 1000, 0, 0 }, Statistics.highScoreClassicMode);
             Assert.Equal(1, Statistics.maxLevelClassic);
             Assert.Equal(new[] { 0, 0, 0 }, Statistics.highScoreNormalModeMedium);

@@ -110,6 +110,8 @@ namespace PuzzleBlockEnrage.Tests
             yield return Press(Pad.Up);
             yield return Press(Pad.A);
             Assert.True(Statistics.isMusicOn);
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            Assert.Equal("0", MediaPlayer.Queue.ActiveSong.Name);
             yield return Press(Pad.Down);
             yield return Press(Pad.Down);
             yield return Press(Pad.A);
