@@ -66,8 +66,8 @@ namespace PuzzleBlockEnrage
         }
 
         /// <summary>
-        /// Plays the song at once, unless it is already playing; Update repeats it. Either way a
-        /// stop asked for before it is withdrawn.
+        /// Plays the song at once, unless it is already playing; Update repeats it. While music is
+        /// on, it also withdraws a stop asked for before it in the same frame.
         /// </summary>
         public static void playImmediately(int song)
         {
