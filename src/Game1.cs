@@ -155,11 +155,14 @@ namespace PuzzleBlockEnrage
             });
 
             // These events are marked as handled so the library shows no further prompt of its
-            // own.
+            // own. A canceled selector starts the game with saving off, as a closed reselect
+            // prompt does.
             sharedSaveDevice.DeviceSelectorCanceled += ((s, e) =>
                                                         {
                                                             e.Response =
                                                                 SaveDeviceEventResponse.Handled;
+                                                            savingDisabled = true;
+                                                            gameHasStarted = true;
                                                         });
             sharedSaveDevice.DeviceDisconnected += ((s, e) =>
                                                         {

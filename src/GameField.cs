@@ -197,6 +197,7 @@ namespace PuzzleBlockEnrage
 
                     manipulatingField = false;
                     timeToDropCheck = false;
+                    dropCheckTimer = 0;
 
                     crippleTimer = 0;
                     instantDeathTimer = 0;
@@ -419,7 +420,7 @@ namespace PuzzleBlockEnrage
                     {
                         //IGNORE LEFT WHILE RIGHT IS HELD--
                         if (!currentState.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight)
-                            || !currentState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight))
+                            && !currentState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight))
                         {
                             if (currentState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft)
                                 || currentState.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft))
@@ -447,7 +448,7 @@ namespace PuzzleBlockEnrage
                     }
                     //IGNORE RIGHT WHILE LEFT IS HELD--
                     if (!currentState.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft)
-                        || !currentState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft))
+                        && !currentState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft))
                     {
                         if (currentState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight)
                             || currentState.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight))
@@ -691,7 +692,7 @@ namespace PuzzleBlockEnrage
                 {
                     for (int i = fieldNumber * 10; i < (fieldNumber * 10) + 10; i++)
                     {
-                        for (int j = collOffset; j > 0; j--)
+                        for (int j = collOffset; j >= 0; j--)
                         {
                             if (gameField[i, j].FillCheck == Square.FILLED)
                             {
@@ -985,15 +986,14 @@ namespace PuzzleBlockEnrage
             //GAME OVER ANIMATION-------------------
             private void gameOverAnimation(GameTime gameTime)
             {
-                // This runs every frame of the animation, so the music is stopped and the sound is
-                // started again each frame.
+                // This runs every frame of the animation, so the music is stopped each frame; the
+                // sound plays once a step.
                 AudioHandler.stopBG();
-
-                AudioHandler.playSoundEffect("blockDown");
 
                 gameOverAnimationTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (gameOverAnimationTimer > 250)
                 {
+                    AudioHandler.playSoundEffect("blockDown");
                     gameOverAnimationTimer = 0;
                     gameOverAnimationCounter++;
                     if (gameOverAnimationCounter <= 20)

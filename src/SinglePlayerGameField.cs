@@ -106,8 +106,9 @@ namespace PuzzleBlockEnrage
 
         /// <summary>
         /// The order matters. Full rows are cleared before the level check, so levelHandler sees
-        /// this frame's linesDeleted. The drop delay is reset to the base before inputDetection,
-        /// which can set it to zero while down is held.
+        /// this frame's linesDeleted. The drop delay is reset to the base just before
+        /// inputDetection, which can set it to zero while down is held; the next gravity step reads
+        /// that zero.
         /// </summary>
         public void Update(GameTime gameTime)
         {
@@ -116,8 +117,6 @@ namespace PuzzleBlockEnrage
                 deleteLines();
 
                 levelHandler(gameTime);
-
-                currentTimeToDrop = baseTimeToDrop;
 
                 // Gravity step. A return of 1 means the piece is blocked, which starts a
                 // one-second grace period before it locks in.
@@ -148,6 +147,8 @@ namespace PuzzleBlockEnrage
                 // The timer is advanced after the check, so a gravity step fires on the first
                 // frame after the delay has passed.
                 moveBlockDownTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
+
+                currentTimeToDrop = baseTimeToDrop;
                 
                 inputDetection(gameTime);
 
@@ -193,7 +194,7 @@ namespace PuzzleBlockEnrage
             #region left controls
             // Left is handled only when right is neither pressed nor was pressed, on the stick or
             // on the pad, so opposing directions do not both move the piece.
-            if (!currentGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) || !currentGamePadState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight))
+            if (!currentGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) && !currentGamePadState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight))
             {
                 //checks if thumbstick pushed left or directional pad left
                 if ((currentGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) || currentGamePadState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft)))
@@ -227,7 +228,7 @@ namespace PuzzleBlockEnrage
             #endregion
 
             #region right controls
-            if (!currentGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) || !currentGamePadState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft))
+            if (!currentGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && !currentGamePadState.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft))
             {
                 if ((currentGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) || currentGamePadState.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight)))
                 {
@@ -538,14 +539,13 @@ namespace PuzzleBlockEnrage
 
         /// <summary>
         /// Shifts every filled cell above the given row down by one row. It walks bottom to top, so
-        /// each cell lands in a row that was just emptied. Row 0 is never read, so a cell in the
-        /// top row stays where it is.
+        /// each cell lands in a row that was just emptied. The top row moves down too.
         /// </summary>
         private void moveFillBlocksDown(int collOffset)
         {
             for (int x = 0; x < 10; x++)
             {
-                for (int y = collOffset; y > 0; y--)
+                for (int y = collOffset; y >= 0; y--)
                 {
                     if (gameField[x, y].FillCheck == Square.FILLED)
                     {
@@ -778,11 +778,11 @@ namespace PuzzleBlockEnrage
         private void gameOverAnimation(GameTime gameTime)
         {
             AudioHandler.stopBG();
-            AudioHandler.playSoundEffect("blockDown");
 
             gameOverAnimationTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (gameOverAnimationTimer > 250)
             {
+                AudioHandler.playSoundEffect("blockDown");
                 gameOverAnimationTimer = 0;
                 gameOverAnimationCounter++;
 

@@ -409,6 +409,7 @@ namespace PuzzleBlockEnrage
             scoreAttackEndTimer = 0;
             moveBlockDownTimer2 = 0;
             dropCheckTimer2 = 0;
+            dropCheckTimer = 0;
 
             float sidebarWidth = 0f;
 
@@ -461,7 +462,7 @@ namespace PuzzleBlockEnrage
             {
                 // Left is handled only when right is not held on the stick or on the d-pad. This
                 // keeps both directions from firing in the same frame.
-                if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) ||
+                if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) &&
                     !currentGamePadState_one.IsButtonDown(Buttons.DPadRight) && !oldGamePadState.IsButtonDown(Buttons.DPadRight))
                 {
                     if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) || 
@@ -491,7 +492,7 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) ||
+            if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) &&
                 !currentGamePadState_one.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState.IsButtonDown(Buttons.DPadLeft))
             {
                 if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickRight) || 
@@ -598,7 +599,7 @@ namespace PuzzleBlockEnrage
 
             if (cripple3 != C3STOPLEFT)
             {
-                if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) ||
+                if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) &&
                     !currentGamePadState_one.IsButtonDown(Buttons.DPadRight) && !oldGamePadState2.IsButtonDown(Buttons.DPadRight))
                 {
                     if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) ||
@@ -626,7 +627,7 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) ||
+            if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) &&
                 !currentGamePadState_one.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState2.IsButtonDown(Buttons.DPadLeft))
             {
                 if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) ||
@@ -921,7 +922,7 @@ namespace PuzzleBlockEnrage
         {
             for (int i = fieldNumber * 10; i < fieldNumber * 10 + 10; i++)
             {
-                for (int j = collOffset; j > 0; j--)
+                for (int j = collOffset; j >= 0; j--)
                 {
                     if (gameField[i, j].FillCheck == Square.FILLED)
                     {
@@ -1285,10 +1286,10 @@ namespace PuzzleBlockEnrage
         private void gameOverAnimation(GameTime gameTime)
         {
             AudioHandler.stopBG();
-            AudioHandler.playSoundEffect("blockDown");
             gameOverAnimationTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (gameOverAnimationTimer > 250)
             {
+                AudioHandler.playSoundEffect("blockDown");
                 gameOverAnimationTimer = 0;
                 gameOverAnimationCounter++;
                 if (gameOverAnimationCounter <= 20)
