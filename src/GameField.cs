@@ -202,7 +202,7 @@ namespace PuzzleBlockEnrage
                     crippleTimer = 0;
                     instantDeathTimer = 0;
 
-                    float block110XPos = 0;
+                    float sidebarWidth = 0;
 
                     //INITIAL BLOCK POSITION--
                     for (int i = 0; i < 40; i++)
@@ -210,19 +210,19 @@ namespace PuzzleBlockEnrage
                         // Adds an 18-pixel gap before each group of 10 columns, so the four fields
                         // are drawn apart. Column 0 is set to 9 below.
                         if ((i % 10) == 0)
-                            block110XPos += 18;
+                            sidebarWidth += 18;
 
                         if (i == 40)
-                            block110XPos = 250;
+                            sidebarWidth = 250;
 
                         if (i == 0)
-                            block110XPos = 9;
+                            sidebarWidth = 9;
 
                         for (int j = 0; j < 20; j++)
                         {
                             gameField[i, j] = new Square(blockImages[FieldHandlerComponent.BLOCK], new Vector2(
                                 (float)Game1.titleSafeRectangle.Left + ((float)i * blockImages[FieldHandlerComponent.BLOCK].Width
-                                + block110XPos) * Game1.titleSafeRatio, (float)j * (float)blockImages[FieldHandlerComponent.BLOCK].Height * Game1.titleSafeRatio +
+                                + sidebarWidth) * Game1.titleSafeRatio, (float)j * (float)blockImages[FieldHandlerComponent.BLOCK].Height * Game1.titleSafeRatio +
                                 (float)Game1.titleSafeRectangle.Top + (float)Game1.titleSafeRectangle.Height * 0.05f), 0);
                         }
                     }
@@ -1188,8 +1188,8 @@ namespace PuzzleBlockEnrage
             //GET SIZE OF ARRAY----------------------------
             private int[,] getControlledBlockArraySize()
             {
-                int temp2a = 0;
-                int temp2b = 0;
+                int counterWidth = 0;
+                int counterHeight = 0;
 
                 for (int j = 0; j < 10; j++)
                 {
@@ -1199,7 +1199,7 @@ namespace PuzzleBlockEnrage
                         {
                             if (gameField[j + origin.X, i + origin.Y].ControlCheck == Square.CONTROLLED)
                             {
-                                temp2a++;
+                                counterWidth++;
                                 break;
                             }
                         }
@@ -1214,7 +1214,7 @@ namespace PuzzleBlockEnrage
                         {
                             if (gameField[j + origin.X, i + origin.Y].ControlCheck == Square.CONTROLLED)
                             {
-                                temp2b++;
+                                counterHeight++;
                                 break;
                             }
                         }
@@ -1222,10 +1222,10 @@ namespace PuzzleBlockEnrage
                 }
 
                 int max;
-                if (temp2a > temp2b)
-                    max = temp2a;
+                if (counterWidth > counterHeight)
+                    max = counterWidth;
                 else
-                    max = temp2b;
+                    max = counterHeight;
                 return new int[max, max];
             }
 

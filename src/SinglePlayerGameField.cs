@@ -585,7 +585,7 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            //if the block is being rotated, it sends the temp array to be rotated in the rotateBlockArray method
+            //if the block is being rotated, it sends the temp array to be rotated in the rotateBlock method
             if (rotationDirection != NONE)
             {
                 temp = rotateBlock(temp,temp.GetLength(0), rotationDirection);
@@ -818,7 +818,7 @@ namespace PuzzleBlockEnrage
         /// </summary>
         private void levelHandler(GameTime gameTime)
         {
-            bool test = false;
+            bool levelReached = false;
 
             if (linesDeleted % 150 >= 0 && linesDeleted % 150 <= 3 && level % 10 == 0)
             {
@@ -833,7 +833,7 @@ namespace PuzzleBlockEnrage
                 // play. On later cycles, 150 lines and up, it counts as a normal level-up.
                 if (linesDeleted >= 150)
                 {
-                    test = true;
+                    levelReached = true;
                 }
                 else
                 {
@@ -850,7 +850,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.RECTANGLE];
                 fieldRotationDegrees = 45;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 30 && linesDeleted % 150 <= 33 && level % 10 == 2)
@@ -862,7 +862,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.CROSS];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 45 && linesDeleted % 150 <= 48 && level % 10 == 3)
@@ -873,7 +873,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.BLOCK];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 60 && linesDeleted % 150 <= 63 && level % 10 == 4)
@@ -885,7 +885,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.RECTANGLE];
                 fieldRotationDegrees = 90;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 75 && linesDeleted % 150 <= 78 && level % 10 == 5)
@@ -897,7 +897,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.CIRCLE];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 90 && linesDeleted % 150 <= 93 && level % 10 == 6)
@@ -909,7 +909,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.EXCLAMATION];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 105 && linesDeleted % 150 <= 108 && level % 10 == 7)
@@ -921,7 +921,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.RECTANGLE];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 120 && linesDeleted % 150 <= 123 && level % 10 == 8)
@@ -933,7 +933,7 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.CROSS];
                 fieldRotationDegrees = 45;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
             if (linesDeleted % 150 >= 135 && linesDeleted % 150 <= 138 && level % 10 == 9)
@@ -945,10 +945,10 @@ namespace PuzzleBlockEnrage
                 fieldImage = blockImages[FieldHandlerComponent.HOLEBLOCK];
                 fieldRotationDegrees = 0;
                 manipulatingField = true;
-                test = true;
+                levelReached = true;
             }
 
-            if (test == true)
+            if (levelReached == true)
             {
                 // Each level cuts the drop delay by 3%, with a floor of 300 ms. Starting from 1000
                 // ms, the floor is reached after about 40 levels, since 0.97^40 is about 0.30.
@@ -961,7 +961,7 @@ namespace PuzzleBlockEnrage
                 level++;
 
 
-                test = false;
+                levelReached = false;
             }
 
 
@@ -1118,7 +1118,7 @@ namespace PuzzleBlockEnrage
         /// </summary>
         public static int[,] rotateBlock(int[,] temp,int size, int direction)
         {
-            int[,] temp2 = new int[size, size];
+            int[,] retArray = new int[size, size];
 
             for (int x = 0; x < size; x++)
             {
@@ -1126,16 +1126,16 @@ namespace PuzzleBlockEnrage
                 {
                     if (direction == RIGHT)
                     {
-                        temp2[x, y] = temp[size - 1 - y, x];
+                        retArray[x, y] = temp[size - 1 - y, x];
                     }
                     else
                     {
-                        temp2[x, y] = temp[y, size - 1 - x];
+                        retArray[x, y] = temp[y, size - 1 - x];
                     }
                 }
             }
 
-            return temp2;
+            return retArray;
         }
 
         void statisticsHandler(GameTime gameTime)

@@ -595,15 +595,15 @@ namespace PuzzleBlockEnrage
         /// </summary>
         private void inputDetection2(GameTime gameTime, PlayerIndex index)
         {
-            GamePadState currentGamePadState_one = GamePad.GetState(index, GamePadDeadZone.Circular);
+            GamePadState currentGamePadState_two = GamePad.GetState(index, GamePadDeadZone.Circular);
 
             if (cripple3 != C3STOPLEFT)
             {
-                if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) &&
-                    !currentGamePadState_one.IsButtonDown(Buttons.DPadRight) && !oldGamePadState2.IsButtonDown(Buttons.DPadRight))
+                if (!currentGamePadState_two.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) &&
+                    !currentGamePadState_two.IsButtonDown(Buttons.DPadRight) && !oldGamePadState2.IsButtonDown(Buttons.DPadRight))
                 {
-                    if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) ||
-                        currentGamePadState_one.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState2.IsButtonDown(Buttons.DPadLeft))
+                    if (currentGamePadState_two.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) ||
+                        currentGamePadState_two.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState2.IsButtonDown(Buttons.DPadLeft))
                     {
                         moveControlledBlock(-1, 0, NONE, false, 20, 40);
                         AudioHandler.playSoundEffect("blockLeftRight");
@@ -627,11 +627,11 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            if (!currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) &&
-                !currentGamePadState_one.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState2.IsButtonDown(Buttons.DPadLeft))
+            if (!currentGamePadState_two.IsButtonDown(Buttons.LeftThumbstickLeft) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickLeft) &&
+                !currentGamePadState_two.IsButtonDown(Buttons.DPadLeft) && !oldGamePadState2.IsButtonDown(Buttons.DPadLeft))
             {
-                if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) ||
-                    currentGamePadState_one.IsButtonDown(Buttons.DPadRight) && !oldGamePadState2.IsButtonDown(Buttons.DPadRight))
+                if (currentGamePadState_two.IsButtonDown(Buttons.LeftThumbstickRight) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickRight) ||
+                    currentGamePadState_two.IsButtonDown(Buttons.DPadRight) && !oldGamePadState2.IsButtonDown(Buttons.DPadRight))
                 {
                     moveControlledBlock(1, 0, NONE, false, 20, 40);
                     AudioHandler.playSoundEffect("blockLeftRight");
@@ -657,8 +657,8 @@ namespace PuzzleBlockEnrage
 
             if (cripple1 != C1DISABLEDOWN)
             {
-                if (currentGamePadState_one.IsButtonDown(Buttons.LeftThumbstickDown) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickDown) ||
-                    currentGamePadState_one.IsButtonDown(Buttons.DPadDown) && !oldGamePadState2.IsButtonDown(Buttons.DPadDown))
+                if (currentGamePadState_two.IsButtonDown(Buttons.LeftThumbstickDown) && !oldGamePadState2.IsButtonDown(Buttons.LeftThumbstickDown) ||
+                    currentGamePadState_two.IsButtonDown(Buttons.DPadDown) && !oldGamePadState2.IsButtonDown(Buttons.DPadDown))
                 {
                     currentTimeToDrop = 0;
                     if (moveControlledBlock(0, 1, NONE, false, 20, 40) == 1)
@@ -689,7 +689,7 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            if (currentGamePadState_one.IsButtonDown(Buttons.Y) && !oldGamePadState2.IsButtonDown(Buttons.Y))
+            if (currentGamePadState_two.IsButtonDown(Buttons.Y) && !oldGamePadState2.IsButtonDown(Buttons.Y))
             {
                 for (int i = 0; i < 20; i++)
                 {
@@ -701,18 +701,18 @@ namespace PuzzleBlockEnrage
 
             if (cripple3 != C3DISABLEROTATION)
             {
-                if (currentGamePadState_one.IsButtonDown(Buttons.A) && !oldGamePadState2.IsButtonDown(Buttons.A))
+                if (currentGamePadState_two.IsButtonDown(Buttons.A) && !oldGamePadState2.IsButtonDown(Buttons.A))
                 {
                     moveControlledBlock(0, 0, LEFT, true, 20, 40);
                     AudioHandler.playSoundEffect("blockRotate");
                 }
-                if (currentGamePadState_one.IsButtonDown(Buttons.B) && !oldGamePadState2.IsButtonDown(Buttons.B))
+                if (currentGamePadState_two.IsButtonDown(Buttons.B) && !oldGamePadState2.IsButtonDown(Buttons.B))
                 {
                     moveControlledBlock(0, 0, RIGHT, true, 20, 40);
                     AudioHandler.playSoundEffect("blockRotate");
                 }
             }
-            oldGamePadState2 = currentGamePadState_one;
+            oldGamePadState2 = currentGamePadState_two;
         }
 
         /// <summary>
@@ -974,7 +974,7 @@ namespace PuzzleBlockEnrage
                 temp = rotateBlock(temp, temp.GetLength(0), rotationDirection);
             }
 
-            int checkVar = 0;
+            int cantMove = 0;
             for (int j = 0; j < temp.GetLength(1); j++)
             {
                 for (int i = 0; i < temp.GetLength(0); i++)
@@ -986,19 +986,19 @@ namespace PuzzleBlockEnrage
                         if ((i + originPrime.X + xOffset) < begin || (j + originPrime.Y + yOffset) < 0 ||
                             (i + originPrime.X + xOffset) >= end || (j + originPrime.Y+ yOffset) >= 20)
                         {
-                            checkVar = 1;
+                            cantMove = 1;
                         }
                         if ((i + originPrime.X + xOffset) >= begin && (j + originPrime.Y + yOffset) >= 0 &&
                             (i + originPrime.X + xOffset) < end && (j + originPrime.Y + yOffset) < 20 &&
                             gameField[i + originPrime.X + xOffset, j + originPrime.Y + yOffset].FillCheck == Square.FILLED)
                         {
-                            checkVar = 1;
+                            cantMove = 1;
                         }
                     }
                 }
             }
 
-            if (checkVar == 1)
+            if (cantMove == 1)
             {
                 return 1;
             }
@@ -1082,12 +1082,12 @@ namespace PuzzleBlockEnrage
                 }
             }
 
-            int checkVar = 0;
+            int cantMove = 0;
             int stopAt = 0;
 
             for (int k = 0; k < 30; k++)
             {
-                checkVar = 0;
+                cantMove = 0;
                 for (int j = 0; j < temp.GetLength(1); j++)
                 {
                     for (int i = 0; i < temp.GetLength(0); i++)
@@ -1098,20 +1098,20 @@ namespace PuzzleBlockEnrage
                             // A square would go past row 19, so the shape stops here.
                             if ((j + originPrime.Y + stopAt + 1) >= 20) //added one because j+1 is the block we check if it is filled
                             {
-                                checkVar = 1;
+                                cantMove = 1;
                             }
                             if ((j + originPrime.Y + stopAt + 1) < 20 && gameField[i + originPrime.X, j + stopAt + originPrime.Y + 1].FillCheck == Square.FILLED && (j + stopAt + originPrime.Y + 1) >= originPrime.Y)
                             {
-                                checkVar = 1;
+                                cantMove = 1;
                             }
                         }
                     }
-                    if (checkVar == 1)
+                    if (cantMove == 1)
                     {
                         break;
                     }
                 }
-                if (checkVar == 1)
+                if (cantMove == 1)
                 {
                     break;
                 }
@@ -1495,7 +1495,7 @@ namespace PuzzleBlockEnrage
             }
 
             //Y axis
-            int xTemp = 0;
+            int counterWidth = 0;
             for (int i = 0; i < 10; i++)
             {
                 for (int j = 0; j < 10; j++)
@@ -1503,14 +1503,14 @@ namespace PuzzleBlockEnrage
                     if (i + originPrime.X >= begin && j + originPrime.Y >= 0 && i + originPrime.X < end && 
                         j + originPrime.Y < 20 && gameField[i + originPrime.X, j + originPrime.Y].ControlCheck == Square.CONTROLLED)
                     {
-                        xTemp++;
+                        counterWidth++;
                         break;
                     }
                 }
             }
 
             //X axis
-            int yTemp = 0;
+            int counterHeight = 0;
             for (int i = 0; i < 10; i++)
             {
                 for (int j = 0; j < 10; j++)
@@ -1518,19 +1518,19 @@ namespace PuzzleBlockEnrage
                     if (j + originPrime.X >= begin && i + originPrime.Y >= 0 && j + originPrime.X < end &&
                         i + originPrime.Y < 20 && gameField[j + originPrime.X, i + originPrime.Y].ControlCheck == Square.CONTROLLED)
                     {
-                        yTemp++;
+                        counterHeight++;
                         break;
                     }
                 }
             }
 
             int max;
-            if (xTemp > yTemp)
+            if (counterWidth > counterHeight)
             {
-                max = xTemp;
+                max = counterWidth;
             } else
             {
-                max = yTemp;
+                max = counterHeight;
             }
             return new int[max,max];
         }
@@ -1581,12 +1581,12 @@ namespace PuzzleBlockEnrage
         }
 
         /// <summary>
-        /// Rotates a square array a quarter turn. For size 3 turning RIGHT, sure[0,0] takes
+        /// Rotates a square array a quarter turn. For size 3 turning RIGHT, retArray[0,0] takes
         /// temp[2,0]. Any other direction turns it the opposite way.
         /// </summary>
         public static int[ , ] rotateBlock(int[ , ] temp, int size, int direction)
         {
-            int[, ] sure = new int[size, size];
+            int[, ] retArray = new int[size, size];
 
             for (int i = 0; i < size; i++)
             {
@@ -1594,15 +1594,15 @@ namespace PuzzleBlockEnrage
                 {
                     if (direction == RIGHT)
                     {
-                        sure[i, j] = temp[size - 1 - j, i];
+                        retArray[i, j] = temp[size - 1 - j, i];
                     }
                     else
                     {
-                        sure[i, j] = temp[j, size - 1 - i];
+                        retArray[i, j] = temp[j, size - 1 - i];
                     }
                 }
             }
-            return sure;
+            return retArray;
         }
 
         private void statisticsHandler(GameTime gameTime)
