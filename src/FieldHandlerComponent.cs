@@ -185,10 +185,10 @@ namespace PuzzleBlockEnrage
         }
         public override void Draw(GameTime gameTime)
         {
-            // With ||, drawing is skipped only when all three static gameStatus values equal 2 at
-            // once.
-            if (GameField.gameStatus != 2 || SinglePlayerGameField.gameStatus != 2 
-                || TwoPlayerGameField.gameStatus != 2)
+            // With ||, drawing is skipped only when all three static gameStatus values equal
+            // GAME_OVER at once.
+            if (GameField.gameStatus != GameField.GAME_OVER || SinglePlayerGameField.gameStatus != SinglePlayerGameField.GAME_OVER 
+                || TwoPlayerGameField.gameStatus != TwoPlayerGameField.GAME_OVER)
             {
                 // BackToFront sorting uses layer depth: background at 1 lies behind the UI at 0.5,
                 // and text, preview and fields at 0 sit in front, regardless of call order.

@@ -743,9 +743,9 @@ namespace PuzzleBlockEnrage
                     }
                     break;
                 case GameState.NormalGame:
-                    // A gameStatus of 2 ends the round; the field component is disabled and hidden
-                    // so it stops updating under the menu.
-                    if (GameField.gameStatus == 2)
+                    // A gameStatus of GAME_OVER ends the round; the field component is disabled and
+                    // hidden so it stops updating under the menu.
+                    if (GameField.gameStatus == GameField.GAME_OVER)
                     {
                         
                         gameState = GameState.GameOver;
@@ -755,7 +755,7 @@ namespace PuzzleBlockEnrage
                     }
                     break;
                 case GameState.ClassicGame:
-                    if (SinglePlayerGameField.gameStatus == 2)
+                    if (SinglePlayerGameField.gameStatus == SinglePlayerGameField.GAME_OVER)
                     {
                         
                         gameState = GameState.GameOver;
@@ -765,7 +765,7 @@ namespace PuzzleBlockEnrage
                     }
                     break;
                 case GameState.TwoPlayer_ScoreAttack:
-                    if (TwoPlayerGameField.gameStatus == 2)
+                    if (TwoPlayerGameField.gameStatus == TwoPlayerGameField.GAME_OVER)
                     {
                         // Finishing a two-player round is what records that two-player has been
                         // tried.

@@ -936,7 +936,7 @@ namespace PuzzleBlockEnrage
                 if (crippleTimer > (baseTimeToCripple * 4) && cripple4 == NO_CRIPPLE)
                 {
                     // Slot 4 has only one possible handicap, so nothing random is chosen.
-                    cripple4 = 1;
+                    cripple4 = C4FIELDINVISIBLE;
                     cripple4String = "Field Invisible";
                 }
 

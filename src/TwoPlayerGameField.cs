@@ -97,10 +97,10 @@ namespace PuzzleBlockEnrage
         private string debugText = "";
 
         private List<Texture2D> blockImages;
-        private int cripple1 = 0;
-        private int cripple2 = 0;
-        private int cripple3 = 0;
-        private int cripple4 = 0;
+        private int cripple1 = NO_CRIPPLE;
+        private int cripple2 = NO_CRIPPLE;
+        private int cripple3 = NO_CRIPPLE;
+        private int cripple4 = NO_CRIPPLE;
         private static Random randNum = new Random();
         private double crippleTimer = 0;
         private double instantDeathTimer = 0;
@@ -377,7 +377,7 @@ namespace PuzzleBlockEnrage
             oldGamePadState = GamePad.GetState(Game1.globalPlayerOne);
             oldGamePadState2 = GamePad.GetState(Game1.globalPlayerTwo);
             
-            cripple1 = cripple2 = cripple3 = cripple4 = 0;
+            cripple1 = cripple2 = cripple3 = cripple4 = NO_CRIPPLE;
             cripple1String = cripple2String = cripple3String = cripple4String = "";
             currentTimeToDrop = 1000;
             baseTimeToDrop = 1000;
@@ -1201,7 +1201,7 @@ namespace PuzzleBlockEnrage
             }
             if (crippleTimer > baseTimeToCripple * 4 && cripple4 == NO_CRIPPLE)
             {
-                cripple4 = 1;
+                cripple4 = C4FIELDINVISIBLE;
                 cripple4String = "Field Invisible";
             }
 
@@ -1224,7 +1224,7 @@ namespace PuzzleBlockEnrage
 
             // Squares are made visible again only when no hiding handicap (quarter screen, sides
             // or whole field) is active. Draw sets the hidden squares again each frame.
-            if (cripple1 != 2 && cripple2 != C2SIDEINVISIBLE && cripple4 != C4FIELDINVISIBLE)
+            if (cripple1 != C1QUARTERSCREEN && cripple2 != C2SIDEINVISIBLE && cripple4 != C4FIELDINVISIBLE)
             {
                 for (int i = fieldNumber * 10; i < fieldNumber * 10 + 10; i++)
                 {
