@@ -874,8 +874,7 @@ namespace PuzzleBlockEnrage
                         }
                         else
                         {
-                            Viewport viewport = GraphicsDevice.Viewport;
-                            titleSafeRectangle = viewport.TitleSafeArea;
+                            titleSafeRectangle = GraphicsDevice.Viewport.TitleSafeArea;
                             titleSafeVector2 = new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y);
                             titleSafeRatio = (float)titleSafeRectangle.Width / 1280;
                         }
@@ -917,11 +916,10 @@ namespace PuzzleBlockEnrage
                     else
                     {
                         creditTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
-                        // The credits leave on their own after 288000 / 6 = 48000 ms, that is 48
-                        // seconds of game time, and only this timed exit sets creditsViewed;
-                        // leaving early with A or B resets the timer without marking the credits
-                        // as seen.
-                        if (creditTimer > 288000 * 1.0/6)
+                        // The credits leave on their own after 48000 ms, that is 48 seconds of
+                        // game time, and only this timed exit sets creditsViewed; leaving early
+                        // with A or B resets the timer without marking the credits as seen.
+                        if (creditTimer > 48000)
                         {
                             creditTimer = 0;
                             Statistics.creditsViewed = true;

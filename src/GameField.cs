@@ -221,9 +221,9 @@ namespace PuzzleBlockEnrage
                         for (int j = 0; j < 20; j++)
                         {
                             gameField[i, j] = new Square(blockImages[FieldHandlerComponent.BLOCK], new Vector2(
-                                (float)Game1.titleSafeRectangle.Left + ((float)i * blockImages[FieldHandlerComponent.BLOCK].Width
-                                + sidebarWidth) * Game1.titleSafeRatio, (float)j * (float)blockImages[FieldHandlerComponent.BLOCK].Height * Game1.titleSafeRatio +
-                                (float)Game1.titleSafeRectangle.Top + (float)Game1.titleSafeRectangle.Height * 0.05f), 0);
+                                Game1.titleSafeRectangle.Left + (i * blockImages[FieldHandlerComponent.BLOCK].Width
+                                + sidebarWidth) * Game1.titleSafeRatio, j * blockImages[FieldHandlerComponent.BLOCK].Height * Game1.titleSafeRatio +
+                                Game1.titleSafeRectangle.Top + Game1.titleSafeRectangle.Height * 0.05f), 0);
                         }
                     }
                     giveNewBlock();
@@ -257,11 +257,10 @@ namespace PuzzleBlockEnrage
                             if (moveBlockDownTimer > currentTimeToDrop)
                             {
                                 moveBlockDownTimer = 0;
-                                int moveResult = moveControlledBlock(0, 1, NONE, false);
                                 // A result of 1 means the piece could not move down. It is not
                                 // locked at once: a 1000 ms grace period starts, and dropCheck
                                 // runs when it ends.
-                                if (moveResult == 1)
+                                if (moveControlledBlock(0, 1, NONE, false) == 1)
                                     timeToDropCheck = true;
                             }
 
@@ -367,31 +366,31 @@ namespace PuzzleBlockEnrage
                             gameField[i, j].Draw(spriteBatch);
                         }
                     }
-                    spriteBatch.DrawString(spriteFont, cripple1String, new Vector2((float)Game1.titleSafeRectangle.Left
-                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), (float)Game1.titleSafeRectangle.Top + 565 * Game1.titleSafeRatio),
+                    spriteBatch.DrawString(spriteFont, cripple1String, new Vector2(Game1.titleSafeRectangle.Left
+                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), Game1.titleSafeRectangle.Top + 565 * Game1.titleSafeRatio),
                         Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
-                    spriteBatch.DrawString(spriteFont, cripple2String, new Vector2((float)Game1.titleSafeRectangle.Left
-                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), (float)Game1.titleSafeRectangle.Top + 585 * Game1.titleSafeRatio),
+                    spriteBatch.DrawString(spriteFont, cripple2String, new Vector2(Game1.titleSafeRectangle.Left
+                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), Game1.titleSafeRectangle.Top + 585 * Game1.titleSafeRatio),
                         Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
-                    spriteBatch.DrawString(spriteFont, cripple3String, new Vector2((float)Game1.titleSafeRectangle.Left
-                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), (float)Game1.titleSafeRectangle.Top + 605 * Game1.titleSafeRatio),
+                    spriteBatch.DrawString(spriteFont, cripple3String, new Vector2(Game1.titleSafeRectangle.Left
+                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), Game1.titleSafeRectangle.Top + 605 * Game1.titleSafeRatio),
                         Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
-                    spriteBatch.DrawString(spriteFont, cripple4String, new Vector2((float)Game1.titleSafeRectangle.Left
-                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), (float)Game1.titleSafeRectangle.Top + 625 * Game1.titleSafeRatio),
+                    spriteBatch.DrawString(spriteFont, cripple4String, new Vector2(Game1.titleSafeRectangle.Left
+                        + (fieldNumber * 268 * Game1.titleSafeRatio + 18), Game1.titleSafeRectangle.Top + 625 * Game1.titleSafeRatio),
                         Color.Red, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
 
                     // Shows the seconds until the next handicap step. For example, a base of 50
                     // with 120 seconds elapsed shows 30.
                     spriteBatch.DrawString(spriteFont, (Math.Round((baseTimeToCripple - crippleTimer % baseTimeToCripple))).ToString(),
-                        new Vector2((float)Game1.titleSafeRectangle.Left + ((float)fieldNumber * 275 + 105) * Game1.titleSafeRatio,
-                        (float)Game1.titleSafeRectangle.Top + 0 * Game1.titleSafeRatio),
+                        new Vector2(Game1.titleSafeRectangle.Left + (fieldNumber * 275 + 105) * Game1.titleSafeRatio,
+                        Game1.titleSafeRectangle.Top + 0 * Game1.titleSafeRatio),
                         Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
 
                     //DEATH IN 120 SECONDS---------------------
                     if (instantDeathTimer > 0 && gameStatus == GAME_GOING)
                     {
-                        spriteBatch.DrawString(spriteFont, "Game Over In: " + (Math.Round((120 - instantDeathTimer), 0)).ToString(), new Vector2((float)Game1.titleSafeRectangle.Left
-                            + ((float)fieldNumber * 275 + 40) * Game1.titleSafeRatio, (float)Game1.titleSafeRectangle.Top + 300 * Game1.titleSafeRatio),
+                        spriteBatch.DrawString(spriteFont, "Game Over In: " + (Math.Round((120 - instantDeathTimer), 0)).ToString(), new Vector2(Game1.titleSafeRectangle.Left
+                            + (fieldNumber * 275 + 40) * Game1.titleSafeRatio, Game1.titleSafeRectangle.Top + 300 * Game1.titleSafeRatio),
                                 Color.Red, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0);
                     }
                     //---------------------------------------
@@ -483,8 +482,7 @@ namespace PuzzleBlockEnrage
                             || currentState.IsButtonDown(Buttons.LeftThumbstickDown) && !oldGamePadState.IsButtonDown(Buttons.LeftThumbstickDown))
                         {
                             currentTimeToDrop = 0;
-                            int moveResult = moveControlledBlock(0, 1, NONE, false);
-                            if (moveResult == 1)
+                            if (moveControlledBlock(0, 1, NONE, false) == 1)
                                 timeToDropCheck = true;
                             AudioHandler.playSoundEffect("blockDown");
                             downInputTimer = 0;
@@ -499,8 +497,7 @@ namespace PuzzleBlockEnrage
                                 downHoldTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
                                 if (downHoldTimer > 100)
                                 {
-                                    int moveResult = moveControlledBlock(0, 1, NONE, false);
-                                    if (moveResult == 1)
+                                    if (moveControlledBlock(0, 1, NONE, false) == 1)
                                         timeToDropCheck = true;
                                     AudioHandler.playSoundEffect("blockDown");
                                     downHoldTimer = 0;

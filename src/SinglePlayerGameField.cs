@@ -1053,9 +1053,7 @@ namespace PuzzleBlockEnrage
                 size = counterHeight;
             }
 
-            int[,] temp = new int[size, size];
-
-            return temp;
+            return new int[size, size];
         }
 
         /// <summary>
@@ -1064,8 +1062,7 @@ namespace PuzzleBlockEnrage
         /// </summary>
         private Point calculateOrigin()
         {
-            Point p;
-            p = new Point();
+            Point p = new Point();
 
             int firstFoundFlag = 0;
 

@@ -340,11 +340,11 @@ namespace PuzzleBlockEnrage
             spriteBatch.DrawString(spriteFont, cripple4String, new Vector2(Game1.titleSafeRectangle.Left + ((fieldNumber * 268) * Game1.titleSafeRatio + 18), Game1.titleSafeRectangle.Top + 625 * Game1.titleSafeRatio), Color.Red, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0f);
             // Seconds left until the next handicap step. For example, with a base of 40 and a
             // timer of 52 it shows 40 - 12 = 28.
-            spriteBatch.DrawString(spriteFont, (Math.Round(baseTimeToCripple - (crippleTimer % baseTimeToCripple))).ToString(), new Vector2(Game1.titleSafeRectangle.Left + ((fieldNumber * 275) + 105) * Game1.titleSafeRatio, Game1.titleSafeRectangle.Top + 000 * Game1.titleSafeRatio), Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(spriteFont, (Math.Round(baseTimeToCripple - (crippleTimer % baseTimeToCripple))).ToString(), new Vector2(Game1.titleSafeRectangle.Left + ((fieldNumber * 275) + 105) * Game1.titleSafeRatio, Game1.titleSafeRectangle.Top + 0 * Game1.titleSafeRatio), Color.Black, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0f);
             
             if (instantDeathTimer > 0 && gameStatus == GAME_GOING) {
                 // Counts down the 60-second limit checked in negativeEffectHandler.
-                spriteBatch.DrawString(spriteFont, "Game Over In: " + Math.Round(60 - instantDeathTimer, 0).ToString(), new Vector2(Game1.titleSafeRectangle.Left + ((fieldNumber * 275) + 040) * Game1.titleSafeRatio, Game1.titleSafeRectangle.Top + 300 * Game1.titleSafeRatio), Color.Red, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(spriteFont, "Game Over In: " + Math.Round(60 - instantDeathTimer, 0).ToString(), new Vector2(Game1.titleSafeRectangle.Left + ((fieldNumber * 275) + 40) * Game1.titleSafeRatio, Game1.titleSafeRectangle.Top + 300 * Game1.titleSafeRatio), Color.Red, 0, Vector2.Zero, Game1.titleSafeRatio, SpriteEffects.None, 0f);
             }
 
             //debug text
