@@ -915,9 +915,9 @@ namespace PuzzleBlockEnrage
         }
 
         /// <summary>
-        /// Manages two-player gameField
+        /// Shifts every filled square of this slice above the cleared row down by one row.
         /// </summary>
-        /// <param name="collOffset"></param>
+        /// <param name="collOffset">The row that was just cleared.</param>
         private void moveFillBlocksDown(int collOffset)
         {
             for (int i = fieldNumber * 10; i < fieldNumber * 10 + 10; i++)
